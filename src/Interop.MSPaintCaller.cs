@@ -265,6 +265,15 @@ namespace MSPaintCaller
         [DispId(1610809350)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern void DoSavePicture();
+        public virtual extern event __MsPaintCallerCtrl_PaintUpdatedEventHandler PaintUpdated;
+        public virtual extern event __MsPaintCallerCtrl_PaintClosedEventHandler PaintClosed;
+    }
+    
+    [Guid("6144A354-A0F3-41FC-B72B-392217F7118B")]
+    [CoClass(typeof(MsPaintCallerCtrlClass))]
+    [ComImport()]
+    public interface MsPaintCallerCtrl : _MsPaintCallerCtrl, __MsPaintCallerCtrl_Event
+    {
     }
     
     [Guid("6144A354-A0F3-41FC-B72B-392217F7118B")]
@@ -284,6 +293,17 @@ namespace MSPaintCaller
         [DispId(1610809350)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         void DoSavePicture();
+    }
+    
+    [ComEventInterface(typeof(__MsPaintCallerCtrl), typeof(__MsPaintCallerCtrl_EventProvider))]
+    [TypeLibType(TypeLibTypeFlags.FHidden)]
+    [ComVisible(false)]
+    public interface __MsPaintCallerCtrl_Event
+    {
+        
+        event __MsPaintCallerCtrl_PaintUpdatedEventHandler PaintUpdated;
+        
+        event __MsPaintCallerCtrl_PaintClosedEventHandler PaintClosed;
     }
     
     [ComVisible(false)]
