@@ -60,23 +60,7 @@ namespace MSPaintCaller
         private void Init()
         {
             System.Runtime.InteropServices.ComTypes.IConnectionPoint pConnectionPoint = null;
-            System.Guid _uuid = new System.Guid(new byte[] {
-                        89,
-                        169,
-                        59,
-                        141,
-                        7,
-                        161,
-                        198,
-                        69,
-                        146,
-                        197,
-                        14,
-                        127,
-                        199,
-                        110,
-                        49,
-                        17});
+            System.Guid _uuid = typeof(__MsPaintCallerCtrl).GUID;
             // This looks up the outgoing event interface on the control by its interface id.
             this.m_ConnectionPointContainer.FindConnectionPoint(ref _uuid, out pConnectionPoint);
             m_ConnectionPoint = pConnectionPoint;
