@@ -59,11 +59,9 @@ namespace MSPaintCaller
         /// </summary>
         private void Init()
         {
-            System.Runtime.InteropServices.ComTypes.IConnectionPoint pConnectionPoint = null;
             System.Guid _uuid = typeof(__MsPaintCallerCtrl).GUID;
             // This looks up the outgoing event interface on the control by its interface id.
-            this.m_ConnectionPointContainer.FindConnectionPoint(ref _uuid, out pConnectionPoint);
-            m_ConnectionPoint = pConnectionPoint;
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref _uuid, out this.m_ConnectionPoint);
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
         
@@ -84,11 +82,9 @@ namespace MSPaintCaller
                 // therefore carries exactly one delegate, and its cookie is the key needed to
                 // unadvise it later.
                 __MsPaintCallerCtrl_SinkHelper sinkHelper = new __MsPaintCallerCtrl_SinkHelper();
-                int cookie = 0;
                 // The helper is added to the list only after Advise succeeds. If Advise fails,
                 // nothing is stored and there is no cookie to undo.
-                this.m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
+                this.m_ConnectionPoint.Advise(sinkHelper, out sinkHelper.m_dwCookie);
                 sinkHelper.m_PaintUpdatedDelegate = handler;
                 this.m_aEventSinkHelpers.Add(sinkHelper);
             }
@@ -160,9 +156,7 @@ namespace MSPaintCaller
                     Init();
                 }
                 __MsPaintCallerCtrl_SinkHelper sinkHelper = new __MsPaintCallerCtrl_SinkHelper();
-                int cookie = 0;
-                this.m_ConnectionPoint.Advise(sinkHelper, out cookie);
-                sinkHelper.m_dwCookie = cookie;
+                this.m_ConnectionPoint.Advise(sinkHelper, out sinkHelper.m_dwCookie);
                 sinkHelper.m_PaintClosedDelegate = handler;
                 this.m_aEventSinkHelpers.Add(sinkHelper);
             }
