@@ -59,9 +59,11 @@ namespace MSPaintCaller
         /// </summary>
         private void Init()
         {
+            System.Runtime.InteropServices.ComTypes.IConnectionPoint pConnectionPoint = null;
             System.Guid _uuid = typeof(__MsPaintCallerCtrl).GUID;
             // This looks up the outgoing event interface on the control by its interface id.
-            this.m_ConnectionPointContainer.FindConnectionPoint(ref _uuid, out this.m_ConnectionPoint);
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref _uuid, out pConnectionPoint);
+            m_ConnectionPoint = pConnectionPoint;
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
         
